@@ -2,6 +2,8 @@ using System;
 
 namespace SqlProcedureWriter
 {
+	public delegate void SqlProcedureWrittenEventHander(object sender, SqlProcedureWrittenEventArgs e);
+
 	/// <summary>
 	/// Passes one procedure string to handlers; it is fixed once the object is constructed.
 	/// </summary>

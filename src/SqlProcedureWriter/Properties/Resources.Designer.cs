@@ -69,21 +69,31 @@ namespace SqlProcedureWriter.Properties
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to &lt;Template&gt;
-        ///	&lt;Config&gt;
-        ///		&lt;Folder&gt;#1#&lt;/Folder&gt;
-        ///		&lt;Namespace&gt;#2#&lt;/Namespace&gt;
-        ///		&lt;Using&gt;#3#&lt;/Using&gt;
-        ///	&lt;/Config&gt;
-        ///	&lt;Server&gt;
-        ///		&lt;Database&gt;#4#&lt;/Database&gt;
-        ///		&lt;Procedure&gt;#5#&lt;/Procedure&gt;
-        ///	&lt;/Server&gt;
-        ///	&lt;Code&gt;
-        ///		&lt;Contents encoding=&quot;base64&quot;&gt;#6#&lt;/Contents&gt;
-        ///	&lt;/Code&gt;
-        ///	&lt;CR&gt;#7#&lt;/CR&gt;
-        ///&lt;/Template&gt;.
+        ///   Looks up a localized string similar to using System;
+        ///using System.Data;
+        ///using System.Data.SqlClient;
+        ///using SqlProcedureWriter;
+        ///%USING%
+        ///
+        ///namespace %NAMESPACE%
+        ///{
+        ///    /// &lt;summary&gt;
+        ///    /// Wrapper for the stored procedure %PROCEDURE_NAME%.
+        ///    /// &lt;/summary&gt;
+        ///    public class %CLASS_NAME%
+        ///    {
+        ///%PARAM_PROPERTIES%
+        ///
+        ///        public %CLASS_NAME%()
+        ///        {
+        ///        }
+        ///%CONSTRUCTOR_START%
+        ///        public %CLASS_NAME%(%CONSTRUCTOR_PARAMS%)
+        ///        {
+        ///%CONSTRUCTOR_BODY%
+        ///        }
+        ///%CONSTRUCTOR_END%
+        ///  [rest of string was truncated]&quot;;.
         /// </summary>
         internal static string ProcedureTemplate {
             get {

@@ -1,0 +1,8 @@
+namespace SqlProcedureWriter
+{
+	public enum ServerAuthentication
+	{
+		Windows,
+		SQL
+	}
+}
