@@ -20,7 +20,7 @@ namespace SqlServerStandIn
 		private static readonly Dictionary<SqlDbType, byte[]> FixedTypes = new Dictionary<SqlDbType, byte[]>
 		{
 			{ SqlDbType.BigInt, new byte[] { 0x26, 8 } }, { SqlDbType.Int, new byte[] { 0x26, 4 } },
-			{ SqlDbType.SmallInt, new byte[] { 0x26, 2 } }, { SqlDbType.TinyInt, new byte[] { 0x26, 1 } },
+			{ SqlDbType.SmallInt, new byte[] { 0x26, 2 } },
 			{ SqlDbType.Bit, new byte[] { 0x68, 1 } }, { SqlDbType.Float, new byte[] { 0x6D, 8 } },
 			{ SqlDbType.Real, new byte[] { 0x6D, 4 } }, { SqlDbType.Money, new byte[] { 0x6E, 8 } },
 			{ SqlDbType.DateTime, new byte[] { 0x6F, 8 } }, { SqlDbType.UniqueIdentifier, new byte[] { 0x24, 16 } },
@@ -128,7 +128,7 @@ namespace SqlServerStandIn
 		}
 
 		/// <summary>
-		/// A parameter or result column: NAME TYPE [SIZE | PRECISION SCALE] [out], SIZE "max" is -1.
+		/// A parameter or result column: NAME TYPE [SIZE | PRECISION SCALE] [out].
 		/// </summary>
 		private class Column
 		{
@@ -144,7 +144,7 @@ namespace SqlServerStandIn
 				Type = (SqlDbType)Enum.Parse(typeof(SqlDbType), words[2], true);
 				Output = words[words.Length - 1] == "out";
 				if (words.Length > 3 && !(Output && words.Length == 4))
-					Size = words[3] == "max" ? -1 : int.Parse(words[3]);
+					Size = int.Parse(words[3]);
 				if (Type == SqlDbType.Decimal)
 					Scale = int.Parse(words[4]);
 			}
@@ -154,17 +154,11 @@ namespace SqlServerStandIn
 				switch (Type)
 				{
 					case SqlDbType.NVarChar:
-						return Sized(0xE7, Size < 0 ? 0xFFFF : Size * 2, Collation);
-					case SqlDbType.NChar:
-						return Sized(0xEF, Size * 2, Collation);
+						return Sized(0xE7, Size * 2, Collation);
 					case SqlDbType.VarChar:
 						return Sized(0xA7, Size, Collation);
-					case SqlDbType.Char:
-						return Sized(0xAF, Size, Collation);
 					case SqlDbType.VarBinary:
 						return Sized(0xA5, Size, new byte[0]);
-					case SqlDbType.Binary:
-						return Sized(0xAD, Size, new byte[0]);
 					case SqlDbType.Decimal:
 						return new byte[] { 0x6A, 17, (byte)Size, (byte)Scale };
 					default:
