@@ -70,7 +70,7 @@ namespace SqlProcedureWriter.Tests
 			silent.Start();
 			events.Clear();
 			done.Reset();
-			writer = new SqlProcedureWriter("Server=127.0.0.1," + ((IPEndPoint)silent.LocalEndpoint).Port + "; Database=Shop; User ID=sa; Password=secret; Connect Timeout=60", "Gen");
+			writer = new SqlProcedureWriter("Server=127.0.0.1," + ((IPEndPoint)silent.LocalEndpoint).Port + "; Database=Shop; User ID=sa; Password=secret; Connect Timeout=5", "Gen");
 			writer.ProcessEnd += delegate { events.Add("end"); done.Set(); };
 			writer.Exception += delegate(object sender, UnhandledExceptionEventArgs e) { events.Add("exception"); done.Set(); };
 			writer.Cancel += delegate { events.Add("cancel"); done.Set(); };
@@ -83,6 +83,14 @@ namespace SqlProcedureWriter.Tests
 			}
 			silent.Stop();
 			Assert.Equal(new[] { "cancel" }, events);
+
+			// Run again after the Kill, a real failure (nobody listens now, so the login times out)
+			// is an exception.
+			events.Clear();
+			done.Reset();
+			writer.Invoke();
+			Assert.True(done.WaitOne(30000));
+			Assert.Equal(new[] { "exception" }, events);
 		}
 	}
 }

@@ -40,8 +40,23 @@ namespace SqlProcedureWriter.Tests
 				Get<RadioButton>(dialog, "radSQL").Checked = true;
 				Assert.True(user.Enabled && Get<TextBox>(dialog, "txtPass").Enabled);
 				dialog.Username = "sa";
-				dialog.Password = "secret";
+				dialog.Password = "wrong";
 				servers.SelectedIndex = 1;
+				string shown = null;
+				EventHandler answer = delegate
+				{
+					foreach (Form box in Application.OpenForms.OfType<Form>().Where(f => !(f is Connection)).ToArray())
+					{
+						shown = box.Text;
+						box.Close();
+					}
+				};
+				Application.Idle += answer;
+				DropDown(dialog, "cbDatabases1_DropDown");
+				Application.Idle -= answer;
+				Assert.Equal("Connection", shown);
+				Assert.Equal(Cursors.Default, dialog.Cursor);
+				dialog.Password = "secret";
 				DropDown(dialog, "cbDatabases1_DropDown");
 				Assert.Equal(new[] { "Shop", "Staff" }, databases.Items.Cast<string>());
 				Assert.False(ok.Enabled);
@@ -58,6 +73,12 @@ namespace SqlProcedureWriter.Tests
 				dialog.IsWindowsAuth = true;
 				Assert.False(user.Enabled);
 			}
+
+			// The same server object lists its databases again after it has disconnected.
+			Server server = new Server(ServerAuthentication.SQL, "sa", "secret", StandInServer.Name);
+			MethodInfo getDatabaseNames = typeof(Server).GetMethod("GetDatabaseNames", BindingFlags.NonPublic | BindingFlags.Instance);
+			getDatabaseNames.Invoke(server, null);
+			Assert.Equal(new[] { "Shop", "Staff" }, (string[])getDatabaseNames.Invoke(server, null));
 		}
 
 		/// <summary>

@@ -9,7 +9,8 @@ namespace SqlProcedureWriter.Tests
 		[Fact]
 		public void DiscoveryFindsTheDatabasesProceduresInNameOrderThroughTheFilter()
 		{
-			Database shop = new Database(StandInServer.ConnectionString("Shop", "secret"));
+			// One pooled connection: each search must hand it back for the next one.
+			Database shop = new Database(StandInServer.ConnectionString("Shop", "secret") + "; Max Pool Size=1; Connect Timeout=5");
 			Assert.Equal(new[] { "spSalesReport", "upGetCustomer", "upListProducts", "upSaveOrder" }, shop.FindStoredProcedures());
 			shop.FilterRegex = "Order|Sales";
 			Assert.Equal(new[] { "spSalesReport", "upSaveOrder" }, shop.FindStoredProcedures());
@@ -24,6 +25,25 @@ namespace SqlProcedureWriter.Tests
 			StringWriter code = new StringWriter();
 			new SqlProcedureWriter(StandInServer.ConnectionString("Shop", "secret"), "Gen").Write(code, procedure);
 			return code.ToString();
+		}
+
+		[Fact]
+		public void EachWriteGoesWhereItsCallSaysWithItsOwnProcedures()
+		{
+			SqlProcedureWriter writer = new SqlProcedureWriter(StandInServer.ConnectionString("Shop", "secret"), "Gen");
+			writer.Write(new StringWriter(), "upListProducts");
+			TextWriter console = Console.Out;
+			StringWriter output = new StringWriter();
+			Console.SetOut(output);
+			try
+			{
+				writer.WriteToConsole(new[] { "upSaveOrder" });
+			}
+			finally
+			{
+				Console.SetOut(console);
+			}
+			Assert.Contains("public class SaveOrder", output.ToString());
 		}
 
 		[Fact]
@@ -57,7 +77,7 @@ namespace SqlProcedureWriter.Tests
 			Assert.Contains("v.Balance = reader.IsDBNull(Ordinal_Balance) ? 0 : reader.GetDecimal(Ordinal_Balance);", code);
 			Assert.Contains("v.Active = reader.IsDBNull(Ordinal_Active) ? false : reader.GetBoolean(Ordinal_Active);", code);
 			Assert.Contains("v.RowGuid = reader.IsDBNull(Ordinal_RowGuid) ? Guid.Empty : reader.GetGuid(Ordinal_RowGuid);", code);
-			Assert.Contains("if (!reader.IsDBNull(Ordinal_Photo)) reader.GetBytes(Ordinal_Photo, 0, v.Photo, 0, 0);", code);
+			Assert.Contains("if (!reader.IsDBNull(Ordinal_Photo)) { v.Photo = new byte[reader.GetBytes(Ordinal_Photo, 0, null, 0, 0)]; reader.GetBytes(Ordinal_Photo, 0, v.Photo, 0, v.Photo.Length); }", code);
 			Assert.Contains("v.Score = reader.IsDBNull(Ordinal_Score) ? 0 : reader.GetDouble(Ordinal_Score);", code);
 			Assert.Contains("v.Weight = reader.IsDBNull(Ordinal_Weight) ? 0 : reader.GetFloat(Ordinal_Weight);", code);
 			Assert.Contains("fields[6] = new SqlOutputField(\"Rating\", 6, \"decimal\", \"Decimal\", \"decimal\");", code);

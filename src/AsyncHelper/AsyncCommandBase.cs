@@ -50,6 +50,7 @@ namespace AsyncHelper
 			}
 			catch (ThreadAbortException)
 			{
+				_kill = false;
 				this.OnCancel(new EventArgs());
 			}
 			catch (Exception ex)

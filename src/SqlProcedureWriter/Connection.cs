@@ -204,10 +204,18 @@ namespace SqlProcedureWriter
 		{
 			if (!_dbListIsValid)
 			{
-				// The flag is set before the query, so the list is not fetched again until the
-				// server text changes.
-				_dbListIsValid = true;
-				this.DatabasesDropDown(this.cbDatabases1);
+				// The flag is set once the query has succeeded, so the list is not fetched again
+				// until the server text changes. A failure is shown, and the next drop-down asks again.
+				try
+				{
+					this.DatabasesDropDown(this.cbDatabases1);
+					_dbListIsValid = true;
+				}
+				catch (Exception ex)
+				{
+					this.Cursor = System.Windows.Forms.Cursors.Default;
+					MessageBox.Show(this, ex.Message, this.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
+				}
 			}
 		}
 

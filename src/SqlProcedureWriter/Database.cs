@@ -103,6 +103,7 @@ namespace SqlProcedureWriter
 			catch
 			{
 			}
+			con.Close();
 
 			return (string[])procs.ToArray(typeof(string));
 		}

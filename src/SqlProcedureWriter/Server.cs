@@ -111,6 +111,7 @@ namespace SqlProcedureWriter
 		{
 			if (_SQLServer != null)
 				_SQLServer.DisConnect();
+			_SQLServer = null;
 		}
 
 		/// <summary>
