@@ -26,14 +26,14 @@ namespace SqlProcedureWriter.Tests
 			Assert.Equal("127.0.0.1", ConfigurationManager.AppSettings["SqlBrowserAddress"]);
 			using (Connection dialog = new Connection())
 			{
-				ComboBox servers = Get<ComboBox>(dialog, "cbServer1"), databases = Get<ComboBox>(dialog, "cbDatabases1");
+				ComboBox servers = Get<ComboBox>(dialog, "cbServer"), databases = Get<ComboBox>(dialog, "cbDatabases");
 				TextBox user = Get<TextBox>(dialog, "txtUser");
 				Button ok = Get<Button>(dialog, "btnOK");
 				Assert.True(dialog.IsWindowsAuth);
 				Assert.False(user.Enabled || databases.Enabled || ok.Enabled);
 
 				servers.Text = "typed";
-				DropDown(dialog, "cbServer1_DropDown");
+				DropDown(dialog, "cbServer_DropDown");
 				Assert.Equal(new[] { "typed", "127.0.0.1\\STANDIN" }, servers.Items.Cast<string>());
 				Assert.True(databases.Enabled);
 
@@ -52,22 +52,22 @@ namespace SqlProcedureWriter.Tests
 					}
 				};
 				Application.Idle += answer;
-				DropDown(dialog, "cbDatabases1_DropDown");
+				DropDown(dialog, "cbDatabases_DropDown");
 				Application.Idle -= answer;
 				Assert.Equal("Connection", shown);
 				Assert.Equal(Cursors.Default, dialog.Cursor);
 				dialog.Password = "secret";
-				DropDown(dialog, "cbDatabases1_DropDown");
+				DropDown(dialog, "cbDatabases_DropDown");
 				Assert.Equal(new[] { "Shop", "Staff" }, databases.Items.Cast<string>());
 				Assert.False(ok.Enabled);
 				databases.SelectedIndex = 0;
 				Assert.True(ok.Enabled);
 
 				databases.Items.Clear();
-				DropDown(dialog, "cbDatabases1_DropDown");
+				DropDown(dialog, "cbDatabases_DropDown");
 				Assert.Empty(databases.Items);
 				servers.Text = StandInServer.Name;
-				DropDown(dialog, "cbDatabases1_DropDown");
+				DropDown(dialog, "cbDatabases_DropDown");
 				Assert.Equal(2, databases.Items.Count);
 
 				dialog.IsWindowsAuth = true;

@@ -25,9 +25,9 @@ namespace SqlProcedureWriter
 		private System.Windows.Forms.Label label2;
 		private System.Windows.Forms.TextBox txtUser;
 		private System.Windows.Forms.RadioButton radSQL;
-		private System.Windows.Forms.ComboBox cbServer1;
+		private System.Windows.Forms.ComboBox cbServer;
 		private System.Windows.Forms.RadioButton radWin;
-		private System.Windows.Forms.ComboBox cbDatabases1;
+		private System.Windows.Forms.ComboBox cbDatabases;
 		private System.Windows.Forms.Button btnOK;
 		private System.Windows.Forms.Button btnCancel;
 
@@ -40,9 +40,9 @@ namespace SqlProcedureWriter
 			this.label2 = new System.Windows.Forms.Label();
 			this.txtUser = new System.Windows.Forms.TextBox();
 			this.radSQL = new System.Windows.Forms.RadioButton();
-			this.cbServer1 = new System.Windows.Forms.ComboBox();
+			this.cbServer = new System.Windows.Forms.ComboBox();
 			this.radWin = new System.Windows.Forms.RadioButton();
-			this.cbDatabases1 = new System.Windows.Forms.ComboBox();
+			this.cbDatabases = new System.Windows.Forms.ComboBox();
 			this.btnOK = new System.Windows.Forms.Button();
 			this.btnCancel = new System.Windows.Forms.Button();
 			this.groupBox1 = new System.Windows.Forms.GroupBox();
@@ -96,15 +96,15 @@ namespace SqlProcedureWriter
 			this.radSQL.Text = "SQL authentication";
 			this.radSQL.CheckedChanged += new System.EventHandler( this.radSQL_CheckedChanged );
 			// 
-			// cbServer1
+			// cbServer
 			// 
-			this.cbServer1.Location = new System.Drawing.Point( 34, 19 );
-			this.cbServer1.Name = "cbServer1";
-			this.cbServer1.Size = new System.Drawing.Size( 160, 21 );
-			this.cbServer1.TabIndex = 8;
-			this.cbServer1.SelectedIndexChanged += new System.EventHandler( this.cbServer1_SelectedIndexChanged );
-			this.cbServer1.TextChanged += new System.EventHandler( this.cbServer1_TextChanged );
-			this.cbServer1.DropDown += new System.EventHandler( this.cbServer1_DropDown );
+			this.cbServer.Location = new System.Drawing.Point( 34, 19 );
+			this.cbServer.Name = "cbServer";
+			this.cbServer.Size = new System.Drawing.Size( 160, 21 );
+			this.cbServer.TabIndex = 8;
+			this.cbServer.SelectedIndexChanged += new System.EventHandler( this.cbServer_SelectedIndexChanged );
+			this.cbServer.TextChanged += new System.EventHandler( this.cbServer_TextChanged );
+			this.cbServer.DropDown += new System.EventHandler( this.cbServer_DropDown );
 			// 
 			// radWin
 			// 
@@ -117,14 +117,14 @@ namespace SqlProcedureWriter
 			this.radWin.Text = "Windows authentication";
 			this.radWin.CheckedChanged += new System.EventHandler( this.radWin_CheckedChanged );
 			// 
-			// cbDatabases1
+			// cbDatabases
 			// 
-			this.cbDatabases1.Location = new System.Drawing.Point( 34, 19 );
-			this.cbDatabases1.Name = "cbDatabases1";
-			this.cbDatabases1.Size = new System.Drawing.Size( 160, 21 );
-			this.cbDatabases1.TabIndex = 14;
-			this.cbDatabases1.TextChanged += new System.EventHandler( this.cbDatabases1_TextChanged );
-			this.cbDatabases1.DropDown += new System.EventHandler( this.cbDatabases1_DropDown );
+			this.cbDatabases.Location = new System.Drawing.Point( 34, 19 );
+			this.cbDatabases.Name = "cbDatabases";
+			this.cbDatabases.Size = new System.Drawing.Size( 160, 21 );
+			this.cbDatabases.TabIndex = 14;
+			this.cbDatabases.TextChanged += new System.EventHandler( this.cbDatabases_TextChanged );
+			this.cbDatabases.DropDown += new System.EventHandler( this.cbDatabases_DropDown );
 			// 
 			// btnOK
 			// 
@@ -146,7 +146,7 @@ namespace SqlProcedureWriter
 			// 
 			// groupBox1
 			// 
-			this.groupBox1.Controls.Add( this.cbDatabases1 );
+			this.groupBox1.Controls.Add( this.cbDatabases );
 			this.groupBox1.Location = new System.Drawing.Point( 12, 168 );
 			this.groupBox1.Name = "groupBox1";
 			this.groupBox1.Size = new System.Drawing.Size( 200, 48 );
@@ -156,7 +156,7 @@ namespace SqlProcedureWriter
 			// 
 			// groupBox2
 			// 
-			this.groupBox2.Controls.Add( this.cbServer1 );
+			this.groupBox2.Controls.Add( this.cbServer );
 			this.groupBox2.Controls.Add( this.radWin );
 			this.groupBox2.Controls.Add( this.radSQL );
 			this.groupBox2.Controls.Add( lblUser );

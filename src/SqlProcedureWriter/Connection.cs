@@ -25,7 +25,7 @@ namespace SqlProcedureWriter
 			this.InitializeComponent();
             this.radWin.Checked = true;
 			this.SetUserPassState();
-			this.SetDatabaseState1(this.cbServer1);
+			this.SetDatabaseState(this.cbServer);
 			this.SetOKState();
 		}
 
@@ -35,14 +35,14 @@ namespace SqlProcedureWriter
 			this.txtUser.Enabled = this.radSQL.Checked;
 		}
 
-		private void SetDatabaseState1(ComboBox servername1)
+		private void SetDatabaseState(ComboBox serverName)
 		{
-			this.cbDatabases1.Enabled = (servername1.Text.Length > 0);
+			this.cbDatabases.Enabled = (serverName.Text.Length > 0);
 		}
 
 		private void SetOKState()
 		{
-			this.btnOK.Enabled = (this.cbDatabases1.Text.Length > 0);
+			this.btnOK.Enabled = (this.cbDatabases.Text.Length > 0);
 		}
 
 		public string Username
@@ -73,11 +73,11 @@ namespace SqlProcedureWriter
 		{
 			get
 			{
-				return this.cbServer1.Text;
+				return this.cbServer.Text;
 			}
 			set
 			{
-				this.cbServer1.Text = value;
+				this.cbServer.Text = value;
 			}
 		}
 
@@ -86,11 +86,11 @@ namespace SqlProcedureWriter
 		{
 			get
 			{
-				return this.cbDatabases1.Text;
+				return this.cbDatabases.Text;
 			}
 			set
 			{
-				this.cbDatabases1.Text = value;
+				this.cbDatabases.Text = value;
 			}
 		}
 
@@ -123,7 +123,7 @@ namespace SqlProcedureWriter
 		private string[] EnumerateDatabases()
 		{
 			Server server = null;
-			server = this.GetServer(this.cbServer1, this.txtUser, this.txtPass, this.radSQL);
+			server = this.GetServer(this.cbServer, this.txtUser, this.txtPass, this.radSQL);
 			string[] databaseNames = server.GetDatabaseNames();
 			server = null;
 			return databaseNames;
@@ -146,14 +146,14 @@ namespace SqlProcedureWriter
 			return server;
 		}
 
-		private void cbServer1_DropDown(object sender, System.EventArgs e)
+		private void cbServer_DropDown(object sender, System.EventArgs e)
 		{
 			if (!_serverListDone)
 			{
 				// The flag is set before the search runs, so the search is not repeated on later
 				// drop-downs even if this one yields nothing.
 				_serverListDone = true;
-				this.ServerDropDown(this.cbServer1);
+				this.ServerDropDown(this.cbServer);
 			}
 		}
 
@@ -176,7 +176,7 @@ namespace SqlProcedureWriter
 			this.Cursor = System.Windows.Forms.Cursors.Default;
 		}
 
-		private void cbServer1_SelectedIndexChanged(object sender, System.EventArgs e)
+		private void cbServer_SelectedIndexChanged(object sender, System.EventArgs e)
 		{
 		}
 
@@ -200,7 +200,7 @@ namespace SqlProcedureWriter
 			this.DialogResult = System.Windows.Forms.DialogResult.OK;
 		}
 
-		private void cbDatabases1_DropDown(object sender, System.EventArgs e)
+		private void cbDatabases_DropDown(object sender, System.EventArgs e)
 		{
 			if (!_dbListIsValid)
 			{
@@ -208,7 +208,7 @@ namespace SqlProcedureWriter
 				// until the server text changes. A failure is shown, and the next drop-down asks again.
 				try
 				{
-					this.DatabasesDropDown(this.cbDatabases1);
+					this.DatabasesDropDown(this.cbDatabases);
 					_dbListIsValid = true;
 				}
 				catch (Exception ex)
@@ -223,14 +223,14 @@ namespace SqlProcedureWriter
 		/// A new server name makes the cached database list stale and decides whether a database
 		/// can be picked at all.
 		/// </summary>
-		private void cbServer1_TextChanged(object sender, System.EventArgs e)
+		private void cbServer_TextChanged(object sender, System.EventArgs e)
 		{
 			this.SetOKState();
 			_dbListIsValid = false;
-			this.SetDatabaseState1(this.cbServer1);
+			this.SetDatabaseState(this.cbServer);
 		}
 
-		private void cbDatabases1_TextChanged(object sender, System.EventArgs e)
+		private void cbDatabases_TextChanged(object sender, System.EventArgs e)
 		{
 			this.SetOKState();
 		}
