@@ -112,7 +112,7 @@ namespace SqlProcedureWriter
 			combo.Items.Clear();
 			// Each call connects with the credentials currently on the form and disconnects once
 			// the names have been read.
-			System.Array databases = this.EnumerateDatabases();
+			string[] databases = this.EnumerateDatabases();
 			foreach (string s in databases)
 			{
 				combo.Items.Add(s);
@@ -122,11 +122,8 @@ namespace SqlProcedureWriter
 
 		private string[] EnumerateDatabases()
 		{
-			Server server = null;
-			server = this.GetServer(this.cbServer, this.txtUser, this.txtPass, this.radSQL);
-			string[] databaseNames = server.GetDatabaseNames();
-			server = null;
-			return databaseNames;
+			Server server = this.GetServer(this.cbServer, this.txtUser, this.txtPass, this.radSQL);
+			return server.GetDatabaseNames();
 		}
 
 		private Server GetServer(System.Windows.Forms.ComboBox serverName, System.Windows.Forms.TextBox user, System.Windows.Forms.TextBox password, System.Windows.Forms.RadioButton UseSql)

@@ -152,8 +152,7 @@ namespace SqlProcedureWriter
 		{
 			if (_SQLServer == null)
 				this.Connect();
-			_Database db = _SQLServer.Databases.Item(name, owner);
-			return db;
+			return _SQLServer.Databases.Item(name, owner);
 		}
 
 		#endregion

@@ -157,9 +157,7 @@ namespace SqlProcedureWriter
 			SqlParameter[] parameters = SQLHelperParameterCache.GetSpParameterSet( connection, procedure ) ;
 			SqlOutputField[] fields = SqlOutputField.GetOutputFields(_connectionString, procedure, parameters);
 
-			string builder = GenerateProcedure(parameters, fields, procedure);
-
-			writer.Write(builder);
+			writer.Write(GenerateProcedure(parameters, fields, procedure));
 			OnSqlProcedureWritten(procedure);
 		}
 
@@ -187,8 +185,7 @@ namespace SqlProcedureWriter
 			replacements.Add( COMMENTTEMPLATE_GETVALUESBODY, GetValuesBody( fields ));
 			replacements.Add( COMMENTTEMPLATE_GETOUTPUTFIELDSBODY, GetOutputFieldsBody( fields ));
 
-			string content = DoReplacements(_template, replacements);
-			return content;
+			return DoReplacements(_template, replacements);
 		}
 
 		private string DoReplacements(string input, Hashtable replacements)
@@ -204,8 +201,6 @@ namespace SqlProcedureWriter
 
 		private string GetOutputFieldsBody(SqlOutputField[] fields)
 		{
-			string result;
-
 			StringBuilder builder = new StringBuilder ();
 			if (fields.Length == 0)
 			{
@@ -226,8 +221,7 @@ namespace SqlProcedureWriter
 				builder.AppendFormat("{0}return fields;", _indent3);
 			}
 
-			result = builder.ToString();
-			return result;
+			return builder.ToString();
 		}
 
 		private string OrdinalProperties(string procedure, SqlOutputField[] fields)
@@ -264,7 +258,6 @@ namespace SqlProcedureWriter
 			if (fields.Length > 0)
 			{
 				bool first = true;
-				int count = 0;
 				foreach( SqlOutputField field in fields)
 				{
 					if (!first) builder.Append("\n\n");
@@ -274,7 +267,6 @@ namespace SqlProcedureWriter
 					builder.AppendFormat("{0}/// Value for the output field '{1}'.\n", _indent3, field.Fieldname);
 					builder.AppendFormat("{0}/// </summary>\n", _indent3);
 					builder.AppendFormat("{0}public {1} {2};", _indent3, field.CSharpTypeName, GetValuePropertyName(field.Fieldname));
-					count++;
 				}
 			}
 
@@ -288,14 +280,12 @@ namespace SqlProcedureWriter
 			if (fields.Length > 0)
 			{
 				bool first = true;
-				int count = 0;
 				foreach( SqlOutputField field in fields)
 				{
 					if (!first) builder.Append("\n");
 					first = false;
 
 					builder.Append ( GetValueLine(field) );
-					count++;
 				}
 			}
 
