@@ -88,16 +88,16 @@ namespace SqlProcedureWriter
 		{
 			// The first character is dropped whatever it is, so "-s=db01" and "/s=db01" both give
 			// Arg "s", Value "db01". An empty argument makes Remove throw.
-			string _arg = arg.Remove(0, 1);
-			if (_arg.Contains("="))
+			string nameAndValue = arg.Remove(0, 1);
+			if (nameAndValue.Contains("="))
 			{
 				// Only the first two parts are kept, so "/r=a=b" gives Value "a".
-				string[] parts = _arg.Split('=');
+				string[] parts = nameAndValue.Split('=');
 				return new ArgValue(parts[0], parts[1]);
 			}
 			else
 			{
-				return new ArgValue(_arg, string.Empty);
+				return new ArgValue(nameAndValue, string.Empty);
 			}
 		}
 
